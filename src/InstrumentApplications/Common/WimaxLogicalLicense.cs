@@ -1,0 +1,27 @@
+using Agilent.SA.InstInterfaces;
+using Agilent.SA.PhysicalLicenseInterfaces;
+using Agilent.SA.LicenseTraceAttributes;
+
+namespace Agilent.SA.LogicalLicenses.WimaxVsa
+{
+    /// <summary>
+    /// enumeration of the values to use when declaring a state.
+    /// </summary>
+    public enum WimaxVsaLicenseLevel
+    {
+        /// <summary>
+        /// No state.
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// Lite state.
+        /// </summary>
+        Lite,
+
+        /// <summary>
+        /// Full state.
+        /// </summary>
+        Full
+    }
+}

@@ -1,0 +1,10 @@
+using Agilent.SA.LogicalLicenseInterfaces;
+
+namespace Agilent.SA.LogicalLicenses
+{
+    public class ZeroSpanDelayCompLogicalLicense : RevenueRecognitionLicenseN9060ABase
+    {
+        public ZeroSpanDelayCompLogicalLicense() : base("LicenseZeroSpanDelayComp", "Zero Span Delay Compensation", 7)
+        {}    
+    }
+}
