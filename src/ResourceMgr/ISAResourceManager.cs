@@ -1,0 +1,9 @@
+namespace Agilent.SA.ResourceMgr
+{
+	/// <summary>
+	/// The instrument's localized resources.
+	/// </summary>
+	public interface ISAResourceManager
+	{
+	}
+}
