@@ -338,7 +338,7 @@ namespace Agilent.SA.LogicalLicenses
 	/// <summary>
 	/// A feature licensed by an option of the instrument's hardware (an instrument license with that option).
 	/// </summary>
-	public class SimpleHwLogicalLicense : LogicalLicenseBase
+	public abstract class SimpleHwLogicalLicense : LogicalLicenseBase
 	{
 		private readonly string m_hardwareOption;
 
