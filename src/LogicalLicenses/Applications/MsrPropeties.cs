@@ -196,44 +196,44 @@ namespace Agilent.SA.LogicalLicenses
             IPhysLicFeatureResolvedData physFeatureData = phyLicInfo.FeatureData;
             switch (physFeatureData.BaseId)
             {
-                case Msr1Evaluator.Id9083:
+                case MsrLicense.Id9083:
                     {
                         returnValue.SetLicense(Msr.GetValue(licenseKey));
                         break;
                     }
-                case Gsm1Evaluator.Id9071:
+                case GSM.Id9071:
                     {
                         returnValue.SetLicense(Gsm.GetValue(licenseKey));
                         break;
                     }
-                case Wcdma1Evaluator.Id9073:
+                case WCDMA.Id9073:
                     {
                         returnValue.SetLicense(Wcdma.GetValue(licenseKey));
                         break;
                     }
-                case FddLteAdvPropertyEvaluator.Id9080:
-                case FddLteAdvPropertyEvaluator.Id6164:
+                case FddLteAdvLogicalLicense.Id9080:
+                case FddLteAdvLogicalLicense.IdCevmBer:
                     {
                         returnValue.SetLicense(LteFdd.GetValue(licenseKey));
                         break;
                     }
-                case Cdma2kEvaluator.Id9072:
+                case Cdma2k.Id9072:
                     {
                         returnValue.SetLicense(CDMA2K.GetValue(licenseKey));
                         break;
                     }
-                case Cdma1xEvEvaluator.Id9076:
+                case Cdma1xev.Id9076:
                     {
                         returnValue.SetLicense(CDMA1xEV.GetValue(licenseKey));
                         break;
                     }
-                case TddLteAdvEvaluator.Id9082:
-                case TddLteAdvEvaluator.Id6165:
+                case TddLteAdvLogicalLicense.Id9082:
+                case TddLteAdvLogicalLicense.IdCevmBer:
                     {
                         returnValue.SetLicense(LteTdd.GetValue(licenseKey));
                         break;
                     }
-                case TdScdmaEvaluator.Id9079:
+                case Tdscdma.Id9079:
                     {
                         returnValue.SetLicense(TDSCDMA.GetValue(licenseKey));
                         break;
