@@ -3,7 +3,7 @@ using Agilent.SA.LogicalLicenseInterfaces;
 using Agilent.SA.PhysicalLicenseInterfaces;
 using Agilent.SA.LicenseTraceAttributes;
 
-namespace Agilent.SA.LogicalLicenses.Agilent.SA.LogicalLicenses
+namespace Agilent.SA.LogicalLicenses
 {
     /// <summary>
     /// Holds the value for the 5G NR License.
