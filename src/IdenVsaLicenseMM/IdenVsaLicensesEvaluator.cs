@@ -96,7 +96,7 @@ namespace Agilent.SA.LogicalLicenses.Iden
             IdenVsaLicenses vsaValues = IdenVsaLicenses.Empty();
             if (!m_vsaLic.IsAuthorized)
                 return false;
-            if (vsaValues.Level == IdenVsaLicenseLevel.Unlicensed)
+            if (vsaValues.Level == IdenVsaLicenseLevel.None)
                 vsaValues.Level = IdenVsaLicenseLevel.Lite;
             vsaValues.Version = string.Format("{0:F3}", m_vsaLic.Level);
             if (m_vsaLic.IsOptHardware)
