@@ -39,6 +39,19 @@ namespace Security.Tests
 		}
 
 		[Fact]
+		public void BaseFeatureRequiredAndPreferredLicenseGrantsMost()
+		{
+			var store = TestHost.Start();
+			Assert.False(TestHost.Initialized<GSM>(store, "N9071A-3FP").State);
+			store.Install("N9073A-1FP", "3.000");
+			PhysicalLicenseKey tier2 = store.Install("N9073A-2FP", "1.000");
+			var evaluator = new LogicalLicenseEvaluator<WCDMAType, WCDMAProperty>(new WCDMAProperty("WCDMA"));
+			LogLicEvalResult result = evaluator.EvaluateLicenses(store.GetPhysicalLicenseKeys());
+			Assert.Equal(tier2, result.PreferredLicense);
+			Assert.Equal("3.000", result.MaxVersion.VersionText);
+		}
+
+		[Fact]
 		public void ChangesReevaluateAndNotifyOnce()
 		{
 			var store = TestHost.Start();
