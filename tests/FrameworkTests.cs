@@ -5,6 +5,7 @@ using Agilent.SA.LicenseCommonInterfaces;
 using Agilent.SA.LogicalLicenseInterfaces;
 using Agilent.SA.LogicalLicenses;
 using Agilent.SA.LogicalLicenses.Vsa;
+using Agilent.SA.PhysicalLicenseInterfaces;
 using Xunit;
 
 namespace Security.Tests
@@ -49,6 +50,15 @@ namespace Security.Tests
 			LogLicEvalResult result = evaluator.EvaluateLicenses(store.GetPhysicalLicenseKeys());
 			Assert.Equal(tier2, result.PreferredLicense);
 			Assert.Equal("3.000", result.MaxVersion.VersionText);
+		}
+
+		[Fact]
+		public void ReleaseMasksFollowTheInitialRelease()
+		{
+			Assert.Equal(WCDMAType.EnhYam | WCDMAType.EnhHsdpaTau | WCDMAType.EnhY21Am,
+				InitialReleaseAttribute.GetCustomerFeatureMask<WCDMAType>(FwRev.XA13));
+			Assert.Equal(WCDMAType.Wcdma | WCDMAType.EnhY23Am_Revised,
+				InitialReleaseAttribute.GetBetaFeatureMask<WCDMAType>(null) & (WCDMAType.Wcdma | WCDMAType.EnhY23Am_Revised));
 		}
 
 		[Fact]

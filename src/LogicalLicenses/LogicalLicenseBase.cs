@@ -210,7 +210,14 @@ namespace Agilent.SA.LogicalLicenses
 		/// <summary>The default: licensed by any usable license of its ids.</summary>
 		protected virtual void CreatePropertyAndEvaluator(out ILogicalLicensePropertyBase property, out LogicalLicenseEvaluatorBase evaluator)
 		{
-			var booleanProperty = new LogicalLicenseBooleanProperty(GetType().Name, license => true);
+			CreateBooleanPropertyAndEvaluator(license => true, out property, out evaluator);
+		}
+
+		/// <summary>A boolean property, set by the usable licenses that grants accepts, and its evaluator.</summary>
+		private protected void CreateBooleanPropertyAndEvaluator(Func<IPhysicalLicenseInfo, bool> grants,
+			out ILogicalLicensePropertyBase property, out LogicalLicenseEvaluatorBase evaluator)
+		{
+			var booleanProperty = new LogicalLicenseBooleanProperty(GetType().Name, grants);
 			property = booleanProperty;
 			evaluator = new LogicalLicenseEvaluator<bool, LogicalLicenseBooleanProperty>(booleanProperty);
 		}
@@ -328,10 +335,8 @@ namespace Agilent.SA.LogicalLicenses
 		/// <summary>Licensed by a license at or above the required option level, unlimited, or unlimited essential firmware.</summary>
 		protected override void CreatePropertyAndEvaluator(out ILogicalLicensePropertyBase property, out LogicalLicenseEvaluatorBase evaluator)
 		{
-			var booleanProperty = new LogicalLicenseBooleanProperty(GetType().Name, license =>
-				license.EnhancementLevel >= m_requiredOptionLevel || IsUnlimitedEssentialFwLicense(license));
-			property = booleanProperty;
-			evaluator = new LogicalLicenseEvaluator<bool, LogicalLicenseBooleanProperty>(booleanProperty);
+			CreateBooleanPropertyAndEvaluator(license =>
+				license.EnhancementLevel >= m_requiredOptionLevel || IsUnlimitedEssentialFwLicense(license), out property, out evaluator);
 		}
 	}
 
@@ -352,10 +357,8 @@ namespace Agilent.SA.LogicalLicenses
 
 		protected override void CreatePropertyAndEvaluator(out ILogicalLicensePropertyBase property, out LogicalLicenseEvaluatorBase evaluator)
 		{
-			var booleanProperty = new LogicalLicenseBooleanProperty(GetType().Name, license =>
-				license.FeatureData.UsesOption && license.FeatureData.Option == m_hardwareOption);
-			property = booleanProperty;
-			evaluator = new LogicalLicenseEvaluator<bool, LogicalLicenseBooleanProperty>(booleanProperty);
+			CreateBooleanPropertyAndEvaluator(license =>
+				license.FeatureData.UsesOption && license.FeatureData.Option == m_hardwareOption, out property, out evaluator);
 		}
 	}
 }
