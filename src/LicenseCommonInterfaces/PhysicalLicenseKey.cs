@@ -21,11 +21,7 @@ namespace Agilent.SA.LicenseCommonInterfaces
 		/// <summary>The version as a number, 0 when it is not one.</summary>
 		public double VersionAsDouble
 		{
-			get
-			{
-				double version;
-				return double.TryParse(Version, NumberStyles.Float, CultureInfo.InvariantCulture, out version) ? version : 0.0;
-			}
+			get { return new PhysicalLicenseVersion(Version).Number; }
 		}
 
 		public int CompareTo(PhysicalLicenseKey other)
@@ -82,9 +78,14 @@ namespace Agilent.SA.LicenseCommonInterfaces
 			return result != 0 ? result : string.CompareOrdinal(VersionText, other.VersionText);
 		}
 
-		private double Number
+		/// <summary>The version as a number, 0 when it is not one.</summary>
+		internal double Number
 		{
-			get { return new PhysicalLicenseKey("", VersionText).VersionAsDouble; }
+			get
+			{
+				double version;
+				return double.TryParse(VersionText, NumberStyles.Float, CultureInfo.InvariantCulture, out version) ? version : 0.0;
+			}
 		}
 
 		public override string ToString()
