@@ -37,6 +37,10 @@ namespace Security.Tests
 			store.Install("N6156A-1FP", "1.000", 0, DateTime.Now.AddDays(-1));
 			store.Install("N6157A-1FP", "1.000");
 			Assert.False(TestHost.Initialized<DTMB>(store).State);
+			var wlan = TestHost.Initialized<WLAN>(store, "N9077A-3FP");
+			store.Install("N9077A-2FP", "1.000", 0, DateTime.Now.AddDays(-1));
+			Assert.False(wlan.State);
+			Assert.Equal(WLANType.None, wlan.Property.Value);
 		}
 
 		[Fact]

@@ -68,7 +68,7 @@ namespace Security.Tests
 		public void RtsaNeedsTheRealTimeOption()
 		{
 			var store = TestHost.Start("N9030A");
-			var rtsa = TestHost.Initialized<RtsaLogicalLicense>(store, "N9060A-1FP");
+			var rtsa = TestHost.Initialized<RtsaLogicalLicense>(store, "N9060A-1FP", "N9030A-EFW");
 			Assert.False(rtsa.State);
 			store.Install("N9030A-RT2", "1.000");
 			Assert.True(rtsa.State);

@@ -163,6 +163,10 @@ namespace Agilent.SA.LogicalLicenses
 			return new PrerequisitesState();
 		}
 
+		/// <summary>The instrument's hardware group leaves out what the essential firmware carries implicitly.</summary>
+		private static readonly IPhysLicenseSearchFilter s_essentialFwFilter =
+			new EssentialFwImplicitLicFilter(EssentialFwImplicitLicFilter.RejectEfwAndEiqList);
+
 		private bool PrerequisitesSatisfied()
 		{
 			if (m_prerequisites.Count == 0)
@@ -173,7 +177,7 @@ namespace Agilent.SA.LogicalLicenses
 				foreach (PhysicalLicenseKey key in m_licenseHandler.GetPhysicalLicenseKeys())
 				{
 					IPhysicalLicenseInfo license = m_licenseHandler.GetPhysicalLicenseInfo(key);
-					if (license.Feature.StartsWith(m_modelNumber, StringComparison.Ordinal))
+					if (license.Feature.StartsWith(m_modelNumber, StringComparison.Ordinal) && !s_essentialFwFilter.Reject(license.FeatureData))
 						state.Evaluate(license);
 				}
 			}

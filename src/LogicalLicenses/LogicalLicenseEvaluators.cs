@@ -74,7 +74,7 @@ namespace Agilent.SA.LogicalLicenses
 		protected P LogLicProperty { get; private set; }
 
 		/// <summary>
-		/// Resets the property, takes what each physical license grants (usable when Active), applies the
+		/// Resets the property, takes what each usable (Active) physical license grants, applies the
 		/// dependencies between features and merges what the usable licenses grant.
 		/// </summary>
 		public override LogLicEvalResult EvaluateLicenses(IEnumerable<PhysicalLicenseKey> licenseKeys)
@@ -86,7 +86,7 @@ namespace Agilent.SA.LogicalLicenses
 			foreach (PhysicalLicenseKey key in licenseKeys)
 			{
 				IPhysicalLicenseInfo license = LicenseHandler.GetPhysicalLicenseInfo(key);
-				if (license != null)
+				if (license != null && license.State == PhysicalLicenseState.Active)
 					licenses[key] = new LicenseEvalEntry(license, LogLicProperty.GetValue(key));
 			}
 
