@@ -26,6 +26,8 @@ namespace Security.Tests
 			Assert.Equal("0.0015 Hz", StringUtil.Format_Decimal(1.5e-3, "Hz"));
 			Assert.Equal("2.5 m", StringUtil.Format_Decimal(2.5e-3));
 			Assert.Equal("8 kHz", StringUtil.Format_Decimal(7777.7, 1000.0, "Hz", 0));
+			Assert.Equal("123 Hz", StringUtil.Format_Decimal(123.0, 1.0, "Hz", 2));
+			Assert.Equal("500 Hz", StringUtil.Format_Decimal(500.0, 1.0, "Hz", 3));
 		}
 
 		[Fact]
@@ -118,6 +120,8 @@ namespace Security.Tests
 			{
 				AppUtil.EntryAssembly = null;
 			}
+			// a host with no entry assembly, such as a COM client
+			Assert.StartsWith("Agilent 89600 VSA not found.", AppUtil.GlacierStartupError(null));
 		}
 	}
 }

@@ -191,7 +191,7 @@ namespace Agilent.Vsa.Util
 				"InstallDir", out sInstallDir);
 
 			bool bFound = false;
-			Version verMajorMinor = new Version(ProductVersion);
+			Version verMajorMinor = ProductVersion == "" ? new Version() : new Version(ProductVersion);
 			if (sInstallDir != "" && File.Exists(Path.Combine(
 				sInstallDir, @"Vector\VsaVector.exe")))
 				bFound = true;

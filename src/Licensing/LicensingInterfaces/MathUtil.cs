@@ -114,7 +114,10 @@ namespace Agilent.Vsa.Util
 		{
 			try 
 			{
-				return (10.0 * Math.Log10(dVolts*dVolts*500.0/dImpedance));
+				double dB = (10.0 * Math.Log10(dVolts*dVolts*500.0/dImpedance));
+				if (double.IsInfinity(dB))
+					throw new OverflowException();
+				return dB;
 			}
 			catch 
 			{
@@ -147,7 +150,10 @@ namespace Agilent.Vsa.Util
 		{
 			try 
 			{
-				return (10.0 * Math.Log10(value * value));
+				double dB = (10.0 * Math.Log10(value * value));
+				if (double.IsInfinity(dB))
+					throw new OverflowException();
+				return dB;
 			}
 			catch 
 			{
@@ -199,7 +205,10 @@ namespace Agilent.Vsa.Util
 		{
 			try 
 			{
-				return 10.0 * Math.Log10(watts*1000);
+				double dB = 10.0 * Math.Log10(watts*1000);
+				if (double.IsInfinity(dB))
+					throw new OverflowException();
+				return dB;
 			}
 			catch 
 			{

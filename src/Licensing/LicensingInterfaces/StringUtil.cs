@@ -777,9 +777,9 @@ namespace Agilent.Vsa.Util
 				numDigits -= 2;
 			else 
 				numDigits -= 1;
-			string fmt = "0." + new String('0', numDigits);
+			string fmt = "0." + new String('0', System.Math.Max(numDigits, 0));
 			string sVal = US_Format(dVal, fmt);
-			while (sVal.EndsWith("0")) 
+			while (sVal.IndexOf('.') >= 0 && sVal.EndsWith("0")) 
 				sVal = sVal.Remove(sVal.Length - 1, 1);
 			if (sVal.EndsWith(".")) 
 				sVal = sVal.Remove(sVal.Length - 1, 1);
