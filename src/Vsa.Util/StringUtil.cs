@@ -120,7 +120,7 @@ namespace Agilent.Vsa.Util
 		/// <returns>The corresponding numeric version.</returns>
 		public static double VersionToDbl(string sVersion) 
 		{
-			return VersionToDbl(sVersion, (double)0);
+			return VersionToDbl(sVersion, 0.0);
 		}
 
 		/// <summary>
@@ -258,7 +258,7 @@ namespace Agilent.Vsa.Util
 		/// <returns>An Int, the number of significant digits.</returns>
 		private static int Digits_Res(double dVal) 
 		{
-			return Digits_Res(dVal, (double)0);
+			return Digits_Res(dVal, 0.0);
 		}
 
 		/// <summary>
@@ -700,7 +700,7 @@ namespace Agilent.Vsa.Util
 		/// <returns>A string.</returns>
 		public static string Format_Decimal(double dVal)
 		{
-			return Format_Decimal(dVal, (double)0, null, 0);
+			return Format_Decimal(dVal, 0.0, null, 0);
 		}
 
 		/// <summary>
@@ -726,7 +726,7 @@ namespace Agilent.Vsa.Util
 		/// <returns>A string.</returns>
 		public static string Format_Decimal(double dVal, int nDigitsMax)
 		{
-			return Format_Decimal(dVal, (double)0, null, nDigitsMax);
+			return Format_Decimal(dVal, 0.0, null, nDigitsMax);
 		}
 
 		/// <summary>
