@@ -203,12 +203,12 @@ namespace Agilent.Vsa.Util
 			{
 				return new string[] {"G", "M", "k", ""};
 			}
-			else if (sUnit == "s".ToUpper() || sUnit == "S") 
+			else if (sUnit == UNIT_SEC.ToUpper() || sUnit == "S") 
 			{
 				return new string[] {"", "m", "u", "n"};
 			} 
-			else if (sUnit == "V".ToUpper()
-				|| sUnit == "W".ToUpper()
+			else if (sUnit == UNIT_VOLT.ToUpper()
+				|| sUnit == UNIT_WATT.ToUpper()
 				|| sUnit == UNIT_WHZ.ToUpper()) 
 			{
 				return new string[] {"", "m", "u", "n"};
