@@ -27,7 +27,7 @@ namespace Agilent.SA.LogicalLicenses
 
         protected override PhysToLogicalLicMapInfo<AnalogDemodType>[] CreatePhysToLogicalLicenseMapInfos()
         {
-            const string Id9063 = "9063";
+            const string Id9063 = ADemodLogicalLicense.Id9063;
             var maps = new[]
             {
                 new PhysToLogicalLicMapInfoOption<AnalogDemodType>(new PhysLicMajorTierCriteria(Id9063, "2"), false, 0, AnalogDemodType.Digital), // ABCx

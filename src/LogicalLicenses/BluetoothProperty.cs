@@ -27,8 +27,8 @@ namespace Agilent.SA.LogicalLicenses
 
         protected override PhysToLogicalLicMapInfo<BluetoothType>[] CreatePhysToLogicalLicenseMapInfos()
         {
-            const string Id9081 = "9081";
-            const string Id6161 = "6161";
+            const string Id9081 = Bluetooth.Id9081;
+            const string Id6161 = Bluetooth.Id6161;
             var maps = new[]
             {
                 new PhysToLogicalLicMapInfoOption<BluetoothType>(new PhysLicMajorTierCriteria(Id9081, "2"),false,0,BluetoothType.BluetoothLE), // Tier 2 = Bluetooth basic

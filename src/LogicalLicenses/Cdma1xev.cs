@@ -32,7 +32,7 @@ namespace Agilent.SA.LogicalLicenses
 
         protected override PhysToLogicalLicMapInfo<Cdma1xevType>[] CreatePhysToLogicalLicenseMapInfos()
         {
-            string Id9076 = "9076";
+            string Id9076 = Cdma1xev.Id9076;
 
             // 1.0 software
             var licenseMap = new[]

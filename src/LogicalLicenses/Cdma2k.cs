@@ -33,7 +33,7 @@ namespace Agilent.SA.LogicalLicenses
 
         protected override PhysToLogicalLicMapInfo<CDMA2KType>[] CreatePhysToLogicalLicenseMapInfos()
         {
-            string Id9072 = "9072";
+            string Id9072 = Cdma2k.Id9072;
 
             // 1.0 software
             var licenseMap = new[]

@@ -36,7 +36,7 @@ namespace Agilent.SA.LogicalLicenses
 
         protected override PhysToLogicalLicMapInfo<DigitalCATVType>[] CreatePhysToLogicalLicenseMapInfos()
         {
-            string Id6152 = "6152";
+            string Id6152 = DigitalCATV.Id6152;
 
             // Trial and beta licensems information is appended in the end, not at the beginning.
 

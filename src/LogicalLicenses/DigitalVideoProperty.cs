@@ -33,7 +33,7 @@ namespace Agilent.SA.LogicalLicenses
         protected override PhysToLogicalLicMapInfo<DVBTType>[] CreatePhysToLogicalLicenseMapInfos()
         {
             // 2.0 software
-            string Id6153 = "6153";
+            string Id6153 = DigitalVideo.Id6153;
 
             var licenseMap = new[]
             {

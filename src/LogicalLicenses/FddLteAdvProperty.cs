@@ -30,9 +30,9 @@ namespace Agilent.SA.LogicalLicenses
 
         protected override PhysToLogicalLicMapInfo<FddLteAdvType>[] CreatePhysToLogicalLicenseMapInfos()
         {
-            const string productID = "9080";
+            const string productID = FddLteAdvLogicalLicense.Id9080;
             string[] newProdNumbers = new string[] { productID };
-            const string itemId = "6164";
+            const string itemId = FddLteAdvLogicalLicense.IdCevmBer;
             var preEosGenerations = new System.Collections.Generic.SortedSet<string>(PhysLicNamingConventions.PreEndOfSupportGenerationList);
             if (preEosGenerations.Contains("A"))
             {

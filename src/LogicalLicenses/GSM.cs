@@ -32,7 +32,7 @@ public class GsmProperty : LogicalLicenseFlagsMapProperty<GSMType>
 
 	protected override PhysToLogicalLicMapInfo<GSMType>[] CreatePhysToLogicalLicenseMapInfos()
 	{
-		const string Id4443MainFw = "9071";
+		const string Id4443MainFw = GSM.Id9071;
 
 		PhysToLogicalLicMapInfo<GSMType>[] mapInfo = new PhysToLogicalLicMapInfo<GSMType>[]
 					{

@@ -33,7 +33,7 @@ public class ISDBTProperty : LogicalLicenseFlagsMapProperty<ISDBType>
 
 	protected override PhysToLogicalLicMapInfo<ISDBType>[] CreatePhysToLogicalLicenseMapInfos()
 	{
-		const string Id6155MainFw = "6155";
+		const string Id6155MainFw = ISDBT.Id6155;
 
 		PhysToLogicalLicMapInfo<ISDBType>[] mapInfo = new PhysToLogicalLicMapInfo<ISDBType>[]
 					{
