@@ -90,51 +90,51 @@ namespace Agilent.SA.LogicalLicenses
                 Agilent.SA.PhysicalLicenseInterfaces.IPhysLicFeatureResolvedData feature = licenseInfo.FeatureData;
                 switch (feature.BaseId)
                 {
-                    case "9083":
+                    case MsrLicense.Id9083:
                         {
                             logLicName = _msr.LogicalLicenseName;
                         }
                         break;
 
-                    case "9071":
+                    case GSM.Id9071:
                         {
                             logLicName = _gsm.LogicalLicenseName;
                         }
                         break;
 
-                    case "9073":
+                    case WCDMA.Id9073:
                         {
                             logLicName = _wcdma.LogicalLicenseName;
                         }
                         break;
 
-                    case "9080":
-                    case "6164":
+                    case FddLteAdvLogicalLicense.Id9080:
+                    case FddLteAdvLogicalLicense.IdCevmBer:
                         {
                             logLicName = _lteFdd.LogicalLicenseName;
                         }
                         break;
 
-                    case "9072":
+                    case Cdma2k.Id9072:
                         {
                             logLicName = _cdma2k.LogicalLicenseName;
                         }
                         break;
 
-                    case "9076":
+                    case Cdma1xev.Id9076:
                         {
                             logLicName = _cdma1xev.LogicalLicenseName;
                         }
                         break;
 
-                    case "9082":
-                    case "6165":
+                    case TddLteAdvLogicalLicense.Id9082:
+                    case TddLteAdvLogicalLicense.IdCevmBer:
                         {
                             logLicName = _lteTdd.LogicalLicenseName;
                         }
                         break;
 
-                    case "9079":
+                    case Tdscdma.Id9079:
                         {
                             logLicName = _tdscdma.LogicalLicenseName;
                         }

@@ -21,14 +21,14 @@ public class MsrLicense : LogicalLicenseBase
 		AddApplicationId(Id9083, "A");
 
 		AddApplicationId(GSM.Id9071, "A");
-		AddApplicationId("9073", "A");
+		AddApplicationId(WCDMA.Id9073, "A");
 		AddApplicationId(FddLteAdvLogicalLicense.Id9080, "A");
 		AddApplicationId(FddLteAdvLogicalLicense.IdCevmBer, "A");
-		AddApplicationId("9072", "A");
-		AddApplicationId("9076", "A");
-		AddApplicationId("9082", "A");
-		AddApplicationId("6165", "A");
-		AddApplicationId("9079", "A");
+		AddApplicationId(Cdma2k.Id9072, "A");
+		AddApplicationId(Cdma1xev.Id9076, "A");
+		AddApplicationId(TddLteAdvLogicalLicense.Id9082, "A");
+		AddApplicationId(TddLteAdvLogicalLicense.IdCevmBer, "A");
+		AddApplicationId(Tdscdma.Id9079, "A");
 
 		ISAResourceManagerFactory resmgrfac = InstrumentServiceProvider.GetService<ISAResourceManagerFactory>();
 		m_resourceManager = resmgrfac.GetResourceManager("common");

@@ -22,7 +22,7 @@ namespace Agilent.SA.LogicalLicenses
 
         protected override PhysToLogicalLicMapInfo<Agilent.SA.LogicalLicenseInterfaces.MsrType>[] CreatePhysToLogicalLicenseMapInfos()
         {
-            string appId = "9083";
+            string appId = MsrLicense.Id9083;
             string pid = "1";
 
             PhysToLogicalLicMapInfo<Agilent.SA.LogicalLicenseInterfaces.MsrType>[] physMapInfos = new PhysToLogicalLicMapInfo<Agilent.SA.LogicalLicenseInterfaces.MsrType>[]
