@@ -63,7 +63,7 @@ namespace Agilent.SA.LogicalLicenses
 			// .....with TRL...................Supports Standard features in trial expiration date
 			// .....with BETA..................Supports Standard features in beta expiration date
 
-			string id9069 = "9069";
+			string id9069 = NoiseFigure.Id9069;
 			return new PhysToLogicalLicMapInfo<NoiseFigureType>[] {
 			    new PhysToLogicalLicMapInfoOption<NoiseFigureType>(new PhysLicMajorTierCriteria(id9069, "1"), false, 0, NoiseFigureType.Std),
 				new PhysToLogicalLicMapInfoOption<NoiseFigureType>(new PhysLicMajorTierCriteria(id9069, "2"), false, 0, NoiseFigureType.Spn),

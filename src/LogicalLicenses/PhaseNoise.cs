@@ -65,7 +65,7 @@ namespace Agilent.SA.LogicalLicenses
 			// .....with TRL...................Supports Standard features in trial expiration date
 			// .....with BETA..................Supports Standard features in beta expiration date
 			
-			string id9068 = "9068";
+			string id9068 = PhaseNoise.Id9068;
 			return new PhysToLogicalLicMapInfo<PhaseNoiseType>[] {
 			    new PhysToLogicalLicMapInfoOption<PhaseNoiseType>(new PhysLicMajorTierCriteria(id9068, "2"), false, 0, PhaseNoiseType.Standard),
 				new PhysToLogicalLicMapInfoEnhLevel<PhaseNoiseType>(new PhysLicEnhancementLevelCriteria(id9068, (int)HwEnhancementLevel.N9068H09D), false, 0, PhaseNoiseType.AddTune2Control, null),

@@ -26,7 +26,7 @@ namespace Agilent.SA.LogicalLicenses
 
         protected override PhysToLogicalLicMapInfo<PulseType>[] CreatePhysToLogicalLicenseMapInfos()
         {
-            const string fElem = "9067";
+            const string fElem = Pulse.Id9067;
 
             var arr = new PhysToLogicalLicMapInfo<PulseType>[]
             {

@@ -63,7 +63,7 @@ namespace Agilent.SA.LogicalLicenses
 			// .....with TRL...................Supports Uncorrected RLBC features in trial expiration date
 			// .....with BETA..................Supports Uncorrected RLBC features in beta expiration date
 
-			string id9061 = "9061";
+			string id9061 = RLBC.RblcAppBaseId;
 			return new PhysToLogicalLicMapInfo<RLBCType>[] {
 			    new PhysToLogicalLicMapInfoOption<RLBCType>(new PhysLicMajorTierCriteria(id9061, "1"), false, 0, RLBCType.Uncorrected),
 				new PhysToLogicalLicMapInfoOption<RLBCType>(new PhysLicMajorTierCriteria(id9061, "2"), false, 0, RLBCType.Corrected),

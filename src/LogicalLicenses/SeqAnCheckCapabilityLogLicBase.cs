@@ -17,7 +17,7 @@ namespace Agilent.SA.LogicalLicenses
             RequiredTier = tier;
             InitialNpi = initialNPI;
             BetaNPI = (betaNPI == null) ? initialNPI : betaNPI;
-            AddApplicationId("9065", "B");
+            AddApplicationId(SequenceAnalyzer.Id9065, "B");
             ProductFamily = ProductNames.GetProductFamilyFromModelNumber(m_modelNumber, OnUnknownModelNum);
         }
 

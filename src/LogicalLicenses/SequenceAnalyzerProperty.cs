@@ -26,7 +26,7 @@ namespace Agilent.SA.LogicalLicenses
 
         protected override PhysToLogicalLicMapInfo<SequenceAnalyzerType>[] CreatePhysToLogicalLicenseMapInfos()
         {
-            const string fElem = "9065";
+            const string fElem = SequenceAnalyzer.Id9065;
 
             var arr = new PhysToLogicalLicMapInfo<SequenceAnalyzerType>[]
             {

@@ -31,7 +31,7 @@ namespace Agilent.SA.LogicalLicenses
 
         protected override PhysToLogicalLicMapInfo<VmaType>[] CreatePhysToLogicalLicenseMapInfos()
         {
-            const string Id9054 = "9054";
+            const string Id9054 = VMA.Id9054;
             var maps = new[]
             {
                 // start with highest tier matching and move down
