@@ -225,8 +225,7 @@ namespace Agilent.SA.LogicalLicenses.Iden
         }
         protected override bool UpdateValue(IdenVsaLicenses other)
         {
-            bool updated = _value.Update(other);
-            return updated;
+            return _value.Update(other);
         }
     }
 }

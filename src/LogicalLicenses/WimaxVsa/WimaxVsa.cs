@@ -168,8 +168,7 @@ namespace Agilent.SA.LogicalLicenses.WimaxVsa
         }
         protected override bool UpdateValue(WimaxVsaLicenses other)
         {
-            bool updated = _value.Update(other);
-            return updated;
+            return _value.Update(other);
         }
     }
     public class WimaxVsaLicense : LogicalLicenseBase
