@@ -24,15 +24,15 @@ namespace Agilent.SA.LogicalLicenses.Vsa
             if (SuportsVSA(prodFamily))
             {
                 //Filter out U,V,Y licenses
-                var idenList = new List<IPhysLicenseSearchFilter>();
+                var searchFilters = new List<IPhysLicenseSearchFilter>();
                 if (!m_IncludeVsaOnExt)
                 {
-                    idenList.Add(
+                    searchFilters.Add(
                         new PrefixListRejectFilter(new[] { "U", "V", "Y" })
                         );
                 }
 
-                base.Add9060Ids('A', idenList.Count > 0 ? idenList : null);
+                base.Add9060Ids('A', searchFilters.Count > 0 ? searchFilters : null);
             }
             else
             {
