@@ -15,7 +15,7 @@ namespace Agilent.SA.LogicalLicenses.Iden
         public const string Id6149 = "6149";
         public const string IdenVsaLicenseMinLevel = "1.000";
 
-        private IdenVsaLicensesProperty _gpVsaLicenses;
+        private IdenVsaLicensesProperty _idenVsaLicenses;
         private string m_titleNormal = "";
         private string m_titleLite = "";
         private VsaLicenses m_vsaLic = VsaLicenses.Empty();
@@ -41,7 +41,7 @@ namespace Agilent.SA.LogicalLicenses.Iden
 
         protected override string GetDisplayFeature()
         {
-            if (_gpVsaLicenses.Value.Level != IdenVsaLicenseLevel.Lite)
+            if (_idenVsaLicenses.Value.Level != IdenVsaLicenseLevel.Lite)
                 return m_titleNormal;
             else
                 return m_titleLite;
@@ -51,9 +51,9 @@ namespace Agilent.SA.LogicalLicenses.Iden
             out ILogicalLicensePropertyBase property,
             out LogicalLicenseEvaluatorBase evaluator)
         {
-            _gpVsaLicenses = new IdenVsaLicensesProperty(GetType().Name);
-            property = _gpVsaLicenses;
-            evaluator = new IdenVsaLicensesEvaluator(_gpVsaLicenses);
+            _idenVsaLicenses = new IdenVsaLicensesProperty(GetType().Name);
+            property = _idenVsaLicenses;
+            evaluator = new IdenVsaLicensesEvaluator(_idenVsaLicenses);
         }
     }
 }
